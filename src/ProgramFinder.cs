@@ -1,0 +1,82 @@
+using System.IO;
+
+using UnityEngine;
+
+public class ProgramFinder : MonoBehaviour
+{
+    public static string FindByDisplayName(string name)
+    {
+        DirectoryInfo dInfo = new DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu));
+        FileInfo[] files = dInfo.GetFiles("*" + name + "*", SearchOption.AllDirectories);
+        foreach (FileInfo uniFile in files)
+        {
+            if (File.Exists(uniFile.FullName))
+            {
+                IWshRuntimeLibrary.WshShell wshShell = new IWshRuntimeLibrary.WshShellClass();
+                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wshShell.CreateShortcut(uniFile.FullName);
+                if (File.Exists(shortcut.TargetPath))
+                {
+                    return shortcut.TargetPath;
+                }
+            }
+        }
+        return string.Empty;
+    }
+
+    public static string GetSolviraDataFolder()
+    {
+        string[] prefabs =
+        {
+            "GestionPatient"
+        };
+
+        foreach (string p in prefabs)
+        {
+            string path = FindByDisplayName(p);
+
+            if (path != string.Empty)
+            {
+                FileInfo fileInfo = new FileInfo(path);
+                DirectoryInfo directoryInfo = fileInfo.Directory;
+
+                // GPData setup file
+                if (File.Exists(directoryInfo.FullName + "/GPData.path"))
+                {
+                    using (StreamReader sr = new StreamReader(directoryInfo.FullName + "/GPData.path"))
+                    {
+                        string line = sr.ReadToEnd();
+                        if (line != null && line != string.Empty && Directory.Exists(line))
+                        {
+                            return line;
+                        }
+                        else
+                        {
+                            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/../LocalLow/Solvira/GPData";
+                        }
+                    }
+                }
+
+                // SolviraData setup file
+                if (File.Exists(directoryInfo.FullName + "/SolviraData.path"))
+                {
+                    using (StreamReader sr = new StreamReader(directoryInfo.FullName + "/SolviraData.path"))
+                    {
+                        string line = sr.ReadToEnd();
+                        if (line != null && line != string.Empty && Directory.Exists(line))
+                        {
+                            return line;
+                        }
+                        else
+                        {
+                            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/../LocalLow/Solvira/SolviraData";
+                        }
+                    }
+                }
+
+                return System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/../LocalLow/Solvira/GPData";
+            }
+        }
+
+        return System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/../LocalLow/Solvira/GPData";
+    }
+}

@@ -6,6 +6,7 @@ public class ProgramFinder : MonoBehaviour
 {
     public static string FindByDisplayName(string name)
     {
+        if (!Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu))) return string.Empty;
         DirectoryInfo dInfo = new DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu));
         FileInfo[] files = dInfo.GetFiles("*" + name + "*", SearchOption.AllDirectories);
         foreach (FileInfo uniFile in files)

@@ -28,7 +28,7 @@ namespace LorreNix.PlatformPackage.MotionVR
         }
 
         private int ConvertModifierToLogicalValue(float x, int min, int max) {
-            return Mathf.RoundToInt(((float) max - (float) min) * 2f * (x + 1f) + min);
+            return Mathf.RoundToInt(((float) max - (float) min) * (x + 1f) / 2f + min);
         }
     }
 }

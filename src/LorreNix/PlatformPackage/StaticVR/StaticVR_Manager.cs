@@ -429,7 +429,7 @@ namespace LorreNix.PlatformPackage.StaticVR
                 {
                     try
                     {
-                        if (MotionVR_Manager.instance != null && MotionVR_Manager.GetUserSettings() != null && MotionVR_Manager.GetUserSettings().platformType != MotionVR_PlatformType.StaticVR && "\\\\.\\COM" + MotionVR_Manager.GetUserSettings().COMIndex == ports[i])
+                        if (MotionVR_Manager.instance != null && MotionVR_Manager.GetUserSettings() != null && MotionVR_Manager.GetUserSettings().platformType != PlatformType.StaticVR && "\\\\.\\COM" + MotionVR_Manager.GetUserSettings().COMIndex == ports[i])
                         {
                             serialPorts[i] = null;
                             if (Verbose) Debug.Log("[StaticVR/Thread] Can't open port " + ports[i] + " : MotionVR depends of it.");

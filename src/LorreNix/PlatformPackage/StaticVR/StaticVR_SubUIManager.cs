@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
 using System.IO.Ports;
+using LorreNix.PlatformPackage.UI;
 using LorreNix.PlatformPackage.StaticVR;
 
 namespace LorreNix.PlatformPackage.StaticVR

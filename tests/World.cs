@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Each test runs in a fresh world, as Unity's domain reload gives on entering play mode: the
+    /// static state of the scripts and of the engine stand-in is set anew, and the working
+    /// directory (settings.cfg, gp.lock) and the data folder are a new temporary folder.
+    /// </summary>
+    public abstract class WorldTest : IDisposable
+    {
+        protected readonly string Dir;
+        readonly string previousDir;
+
+        protected WorldTest()
+        {
+            Reload(typeof(UnityEngine.Object).Assembly);
+            Reload(typeof(GameManager).Assembly);
+            previousDir = Environment.CurrentDirectory;
+            Dir = Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            Environment.CurrentDirectory = Dir;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Dir, "config"));
+        }
+
+        /// <summary>The folder where the scripts keep their settings when no patient manager is installed.</summary>
+        protected string DataFolder { get { return Path.Combine(Dir, "config", "..", "LocalLow", "Solvira", "GPData"); } }
+
+        static void Reload(Assembly assembly)
+        {
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (Type type in assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (FieldInfo field in type.GetFields(statics))
+                    if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            foreach (Type type in assembly.GetTypes())
+                if (!type.ContainsGenericParameters) type.TypeInitializer?.Invoke(null, null);
+        }
+
+        /// <summary>Runs frames of game time.</summary>
+        protected static void Run(float seconds, float deltaTime = 1f / 60f)
+        {
+            for (float t = 0; t < seconds; t += deltaTime) UnityEngine.Player.Frame(deltaTime);
+        }
+
+        public virtual void Dispose()
+        {
+            Environment.CurrentDirectory = previousDir;
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+}

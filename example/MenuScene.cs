@@ -48,18 +48,15 @@ namespace Start
         {
             Transform canvas = Make("PlatformCanvas", null, typeof(Canvas), typeof(DontDestroyOnLoad)).transform;
 
-            MainPlatformPanel_UIManager main = canvas.gameObject.AddComponent<MainPlatformPanel_UIManager>();
-            main.settingsPanel = Make("SettingsPanel", canvas).GetComponent<RectTransform>();
-            main.settingsPanel.sizeDelta = new Vector2(1200, 700);
-            Transform headers = Make("Headers", main.settingsPanel).transform;
-            main.headers = new[] { Add<Toggle>("Header_StaticVR", headers), Add<Toggle>("Header_MotionVR", headers), Add<Toggle>("Header_Information", headers) };
-            main.openOrCloseButton = Button("SettingsButton", canvas, null);
-            main.openOrCloseButtonPanel = main.openOrCloseButton;
-            main.openOrCloseButtonPanel.onClick.AddListener(main.OpenOrClose);
-            main.openOrCloseButton_Image = Make("SettingsButtonArrow", main.openOrCloseButton.transform).GetComponent<RectTransform>();
+            // The settings panel: its tabs wake before it hides them (its manager is added last).
+            RectTransform settingsPanel = Make("SettingsPanel", canvas).GetComponent<RectTransform>();
+            settingsPanel.sizeDelta = new Vector2(1200, 700);
+            Transform headerBar = Make("Headers", settingsPanel).transform;
+            Toggle[] headers = { Add<Toggle>("Header_StaticVR", headerBar), Add<Toggle>("Header_MotionVR", headerBar), Add<Toggle>("Header_Information", headerBar) };
+            Button settingsButton = Button("SettingsButton", canvas, null);
 
             // StaticVR tab.
-            StaticVR_UIManager staticUI = Fill(Add<StaticVR_UIManager>("StaticVRPanel", main.settingsPanel));
+            StaticVR_UIManager staticUI = Fill(Add<StaticVR_UIManager>("StaticVRPanel", settingsPanel));
             staticUI.mainPanel = staticUI.gameObject;
             Range(staticUI.Slider_Smoothness, 0.05f, 2f);
             Range(staticUI.Slider_Sensitivity, 0.1f, 3f);
@@ -70,19 +67,19 @@ namespace Start
             staticUI.graphicsGameObjects = new[] { staticUI.lineRendererRaw_AP.gameObject, staticUI.lineRendererRaw_ML.gameObject, staticUI.lineRendererSmooth_AP.gameObject, staticUI.lineRendererSmooth_ML.gameObject };
             staticUI.portStateGameObjects = new[] { staticUI.Text_PortsState.gameObject };
             staticUI.informationPanel.gameObject.SetActive(false);
-            main.headers[0].onValueChanged.AddListener(staticUI.gameObject.SetActive);
+            headers[0].onValueChanged.AddListener(staticUI.gameObject.SetActive);
 
             // MotionVR tab.
-            GameObject motionPanel = Make("MotionVRPanel", main.settingsPanel);
+            GameObject motionPanel = Make("MotionVRPanel", settingsPanel);
             MotionVR_UIManager motionUI = motionPanel.AddComponent<MotionVR_UIManager>();
             motionUI.SliderGlobal = Slider("AmplitudeSlider", motionPanel.transform, 0f, 1f, 1f);
             Fill(Add<MotionVR_AxisFeedBack>("AxisFeedBack", motionPanel.transform));
             Fill(Add<MotionVR_UI_FactorSettings>("FactorSettings", motionPanel.transform));
-            motionPanel.SetActive(false);
-            main.headers[1].onValueChanged.AddListener(motionPanel.SetActive);
+            headers[1].isOn = true;
+            headers[1].onValueChanged.AddListener(motionPanel.SetActive);
 
             // Information tab.
-            InformationPanel_UIManager information = Fill(Add<InformationPanel_UIManager>("InformationPanel", main.settingsPanel));
+            InformationPanel_UIManager information = Fill(Add<InformationPanel_UIManager>("InformationPanel", settingsPanel));
             information.Button_StopRecording.AddComponent<Button>().onClick.AddListener(information.StopRecording);
             information.Toggle_EnableDeveloperOptions.onValueChanged.AddListener(information.ToggleDeveloperOptions);
             information.Toggle_DisplayGraphics.onValueChanged.AddListener(information.ToggleShowGraphics);
@@ -91,7 +88,7 @@ namespace Start
             information.Button_Browse.onClick.AddListener(information.BrowseAndSetFolder);
             information.startRecordingButton.onClick.AddListener(information.StartRecording);
             information.gameObject.SetActive(false);
-            main.headers[2].onValueChanged.AddListener(information.gameObject.SetActive);
+            headers[2].onValueChanged.AddListener(information.gameObject.SetActive);
 
             // Sub-panels, always in view.
             SubPlatformPanel_UIManager sub = Add<SubPlatformPanel_UIManager>("SubPlatformPanel", canvas);
@@ -118,6 +115,13 @@ namespace Start
             Fill(Add<InformationPanel_SubUIManager>("RecordingIndicator", canvas));
             FPSCounterPanel fps = Add<FPSCounterPanel>("FPSCounter", canvas);
             fps.TextValue = Add<Text>("FPSValue", fps.transform);
+
+            MainPlatformPanel_UIManager main = canvas.gameObject.AddComponent<MainPlatformPanel_UIManager>();
+            main.settingsPanel = settingsPanel;
+            main.headers = headers;
+            main.openOrCloseButton = main.openOrCloseButtonPanel = settingsButton;
+            settingsButton.onClick.AddListener(main.OpenOrClose);
+            main.openOrCloseButton_Image = Make("SettingsButtonArrow", settingsButton.transform).GetComponent<RectTransform>();
         }
 
         static void Range(Slider slider, float min, float max)

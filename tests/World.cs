@@ -44,6 +44,13 @@ namespace Tests
                 if (!type.ContainsGenericParameters) type.TypeInitializer?.Invoke(null, null);
         }
 
+        /// <summary>Builds a scene of the start (0 Menu, 1 Ski) with its own scene builder.</summary>
+        protected static void LoadScene(int index)
+        {
+            Start.Program.RegisterScenes();
+            UnityEngine.Player.LoadScene(index);
+        }
+
         /// <summary>Runs frames of game time.</summary>
         protected static void Run(float seconds, float deltaTime = 1f / 60f)
         {

@@ -159,8 +159,6 @@ namespace Devices
             switch (command)
             {
                 case (byte)StaticVRByteCode.GET_NAME:
-                    // Bytes the program left unread would come before the name and spoil it.
-                    _terminal.DiscardUnread();
                     _terminal.Write(System.Text.Encoding.ASCII.GetBytes(Name));
                     Say("GET_NAME -> " + Name);
                     return false;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Devices
@@ -15,6 +16,9 @@ namespace Devices
     /// </summary>
     public static class Program
     {
+        [DllImport("libc")] private static extern int tcgetattr(int fd, byte[] termios);
+        [DllImport("libc")] private static extern int tcsetattr(int fd, int optionalActions, byte[] termios);
+
         private static readonly ManualResetEvent Quit = new ManualResetEvent(false);
         private static ForcePlate _left;
         private static ForcePlate _right;
@@ -69,12 +73,17 @@ namespace Devices
                 ShowLoads();
                 if (loadsFile != null)
                     new Thread(() => WatchLoadsFile(loadsFile)) { IsBackground = true }.Start();
-                new Thread(ReadTypedLines) { IsBackground = true }.Start();
+                // Mono's terminal driver, set up for Ctrl-C, turns off the echo of typed lines: put it back.
+                byte[] terminal = new byte[256];
+                bool onTerminal = tcgetattr(0, terminal) == 0;
                 Console.CancelKeyPress += (sender, e) =>
                 {
                     e.Cancel = true;
                     Quit.Set();
                 };
+                if (onTerminal)
+                    tcsetattr(0, 0, terminal);
+                new Thread(ReadTypedLines) { IsBackground = true }.Start();
                 Console.WriteLine("type: left|right|both RL RR FR FL (kg), show, quit");
 
                 Quit.WaitOne();

@@ -112,7 +112,10 @@ namespace Devices
             PollFd[] fds = { new PollFd { fd = _master, events = POLLIN } };
             int ready = poll(fds, (UIntPtr)1, timeoutMs);
             if (ready <= 0)
+            {
+                _closed = false; // no hang-up: the slave is open (or was never opened)
                 return 0;
+            }
             long count = -1;
             int errno = EIO;
             if ((fds[0].revents & POLLIN) != 0)
@@ -151,7 +154,7 @@ namespace Devices
         /// Drops what the device wrote and the program did not read. tcflush on the master does not
         /// reach the slave's input queue, so the slave is opened for a moment and flushed from there.
         /// </summary>
-        public void DiscardUnread()
+        private void DiscardUnread()
         {
             lock (_writeLock)
             {

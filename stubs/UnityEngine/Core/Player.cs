@@ -134,7 +134,7 @@ namespace UnityEngine
             foreach (Component c in g.GetComponents<Component>().Where(c => !(c is Transform)))
             {
                 Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
-                foreach (var f in SerializedFields.AllFields(c.GetType()).Where(f => f.IsPublic && !f.IsStatic))
+                foreach (var f in SerializedFields.AllFields(c.GetType()).Where(SerializedFields.IsSerialized))
                     Console.WriteLine("    " + f.Name + " = " + Describe(f.GetValue(c)));
             }
         }

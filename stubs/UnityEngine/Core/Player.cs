@@ -32,7 +32,7 @@ namespace UnityEngine
         /// <summary>Runs frames in real time, about 60 a second, until the program quits.</summary>
         public static void Run()
         {
-            TextReader stdin = Console.In;
+            TextReader stdin = new StreamReader(Console.OpenStandardInput());
             new Thread(() =>
             {
                 string line;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Devices;
 using LorreNix.PlatformPackage;
 using LorreNix.PlatformPackage.MotionVR;
@@ -13,18 +12,6 @@ namespace Tests
     /// <summary>StaticVR and MotionVR with the device stand-ins, from the Menu scene.</summary>
     public class DeviceTests : WorldTest
     {
-        /// <summary>Runs frames in real time until the condition holds.</summary>
-        static void RunUntil(Func<bool> condition, float seconds = 20f)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
-            {
-                Player.Frame();
-                Thread.Sleep(15);
-            }
-            Assert.True(condition(), "Timed out " + string.Join(";", System.Linq.Enumerable.Select(StaticVR_Manager.instance.portsState, p => p.Key + "=" + p.Value)) + " state " + StaticVR_Manager.GetState());
-        }
-
         [Fact]
         public void StaticVRFindsBothPlatesReadsTheirLoadsTaresAndClosesOnQuit()
         {

@@ -57,6 +57,18 @@ namespace Tests
             for (float t = 0; t < seconds; t += deltaTime) UnityEngine.Player.Frame(deltaTime);
         }
 
+        /// <summary>Runs frames in real time (for the devices' threads) until the condition holds.</summary>
+        protected static void RunUntil(Func<bool> condition, float seconds = 20f)
+        {
+            System.DateTime end = System.DateTime.Now.AddSeconds(seconds);
+            while (!condition() && System.DateTime.Now < end)
+            {
+                UnityEngine.Player.Frame();
+                System.Threading.Thread.Sleep(15);
+            }
+            Assert.True(condition(), "Timed out");
+        }
+
         public virtual void Dispose()
         {
             Environment.CurrentDirectory = previousDir;

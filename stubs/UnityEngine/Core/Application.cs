@@ -8,7 +8,6 @@ namespace UnityEngine
         /// <summary>"&lt;working directory&gt;/Assets", as in the editor.</summary>
         public static string dataPath { get { return Directory.GetCurrentDirectory().Replace('\\', '/') + "/Assets"; } }
         public static string productName { get; set; } = "Ski";
-        public static bool isPlaying { get { return true; } }
 
         /// <summary>At the end of the frame every script gets OnApplicationQuit; CancelQuit there keeps the program running.</summary>
         public static void Quit() { World.quitRequested = true; }

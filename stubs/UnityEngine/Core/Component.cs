@@ -13,17 +13,14 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 
         internal override void DestroyNow()
         {
             if (destroyed) return;
             if (this is MonoBehaviour b)
             {
-                if (b.awoken) World.Call(b, "OnDestroy");
                 b.StopAllCoroutines();
                 World.behaviours.Remove(b);
             }
@@ -68,6 +65,5 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray()) c.Stop();
         }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

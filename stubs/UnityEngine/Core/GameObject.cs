@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public string tag { get; set; } = "Untagged";
-        public GameObject gameObject { get { return this; } }
 
         public GameObject() : this("New Game Object") { }
 
@@ -46,7 +45,6 @@ namespace UnityEngine
 
         internal void SetActiveSilently(bool value) { _activeSelf = value; }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 

@@ -47,8 +47,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keptOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;

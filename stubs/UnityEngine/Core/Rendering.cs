@@ -10,7 +10,7 @@ namespace UnityEngine
         /// <summary>The first active camera tagged "MainCamera".</summary>
         public static Camera main
         {
-            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
+            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Devices;
 using LorreNix.PlatformPackage;
 using LorreNix.PlatformPackage.MotionVR;
@@ -47,7 +48,7 @@ namespace Tests
                 Player.Frame();
                 Assert.True(Player.HasQuit);
                 Assert.Equal(StaticVR_Manager.PlatformState.Active, StaticVR_Manager.GetState());
-                Assert.False(left.Streaming || right.Streaming);
+                Assert.True(SpinWait.SpinUntil(() => !left.Streaming && !right.Streaming, 3000));
             }
         }
 

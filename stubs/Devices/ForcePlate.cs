@@ -9,7 +9,7 @@ namespace Devices
     /// <summary>
     /// A force plate on a pseudo-terminal linked at a port name. It reads one-byte commands
     /// (StaticVRByteCode): GET_NAME answers the ASCII name ("KFORCEPlateL0001" / "KFORCEPlateR0001"),
-    /// START_DATAFLOW streams frames at 75 per second until STOP_DATAFLOW; other bytes are ignored.
+    /// START_DATAFLOW streams frames at 75 per second until STOP_DATAFLOW; the raw 9 sent once both plates are found gets the name too; other bytes are ignored.
     /// A frame is FF FF FE, two counter bytes that are never FF, then rear-left, rear-right, front-right,
     /// front-left, each 3 bytes big-endian of kg * 10000 (17 bytes). Closing the port stops the data flow.
     /// </summary>
@@ -177,6 +177,10 @@ namespace Devices
                     return false;
                 case (byte)StaticVRByteCode.START_SOLVIRA_PROTOCOL:
                     Say("START_SOLVIRA_PROTOCOL");
+                    return false;
+                case 9: // sent raw once both plates are found; the search then reads 8 bytes from each
+                    _terminal.Write(System.Text.Encoding.ASCII.GetBytes(Name));
+                    Say("9 -> " + Name);
                     return false;
                 default:
                     Say("byte 0x" + command.ToString("X2") + " ignored");

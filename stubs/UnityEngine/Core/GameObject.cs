@@ -38,7 +38,11 @@ namespace UnityEngine
             List<MonoBehaviour> before = World.ActiveBehavioursUnder(this);
             _activeSelf = value;
             if (value)
+            {
+                foreach (MonoBehaviour b in World.ActiveBehavioursUnder(this))
+                    if (b.awoken && b.enabled && !before.Contains(b)) World.Call(b, "OnEnable");
                 World.WakeUnder(this);
+            }
             else
                 foreach (MonoBehaviour b in before) b.StopAllCoroutines();
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get { return World.frame; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _deltaTime; } }
 
         internal static void BeginFrame(float delta)

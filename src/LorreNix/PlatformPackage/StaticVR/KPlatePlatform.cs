@@ -91,6 +91,7 @@ namespace LorreNix.PlatformPackage.StaticVR
             if (_readingThread != null && _readingThread.IsAlive)
             {
                 _readingThread.Abort();
+                _readingThread.Join();
             }
             _readingThread = null;
         }

@@ -184,6 +184,13 @@ namespace LorreNix.PlatformPackage.StaticVR
             StartCoroutine(RefreshTexts());
         }
 
+        // Hiding the panel (closing it, or another tab) stops its coroutines: refresh again when it shows.
+        void OnEnable()
+        {
+            if (translation_state != null)
+                StartCoroutine(RefreshTexts());
+        }
+
         // Called by Unity to refresh the data of the script every frame.
         // Calls ValuesToInterface() to refresh the interface every frame if the panel is active.
         void Update()

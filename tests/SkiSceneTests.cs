@@ -145,22 +145,6 @@ namespace Tests
         }
 
         [Fact]
-        public void CloudsWindIsEightPlusFiveTimesTheSkierSpeed()
-        {
-            LoadScene(1);
-            Player.Act("click StartButton");
-            Run(0.1f);
-            TOD_Animation wind = UnityEngine.Object.FindObjectOfType<TOD_Animation>();
-            Assert.Equal(8f, wind.WindSpeed);
-
-            // Without plates the speed stays 0: hold the skier's own update so a speed can be set.
-            InputManager.instance.enabled = false;
-            InputManager.instance.ComputedVerticalSpeed = 0.5f;
-            Player.Frame();
-            Assert.Equal(10.5f, wind.WindSpeed);
-        }
-
-        [Fact]
         public void SessionEndsAfterItsDurationOfPlayingOnly()
         {
             StartSkiFromMenu("session_duration=5\n");

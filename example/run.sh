@@ -20,9 +20,9 @@ mkdir -p "$repo/stubs/Devices/bin"
 gcc -shared -fPIC -o "$repo/stubs/Devices/bin/modemlines.so" "$repo/stubs/Devices/modemlines.c" -ldl
 if [ -n "$devices" ]; then
   dotnet build "$repo/stubs/Devices/Devices.csproj" -nologo -v q >&2
-  touch loads.txt
+  touch loads.txt && sed -i "/^quit$/d" loads.txt   # the quit left by the last run
   mono "$repo/stubs/Devices/bin/Debug/net48/Devices.exe" --loads loads.txt $com < /dev/null > devices.log 2>&1 &
-  trap 'kill -INT $! 2>/dev/null; wait $! 2>/dev/null' EXIT
+  trap 'echo quit >> loads.txt; wait' EXIT
   sleep 2
 fi
 # A pseudo-terminal has no modem lines (the preload answers for them), and Mono's serial read

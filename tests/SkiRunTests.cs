@@ -6,12 +6,6 @@ namespace Tests
 {
     public class SkiRunTests : WorldTest
     {
-        static void MoveSkierTo(float x, float z)
-        {
-            InputManager.instance.Cam.transform.position = new Vector3(x, 1.7f, z);
-            Player.Frame();
-        }
-
         [Fact]
         public void GatesPassedCountOnTheScoreAndOnlyNearOnesAreValidated()
         {

@@ -12,12 +12,6 @@ namespace Tests
 {
     public class SkiSceneTests : WorldTest
     {
-        static void MoveSkierTo(float x, float z)
-        {
-            InputManager.instance.Cam.transform.position = new Vector3(x, 1.7f, z);
-            Player.Frame();
-        }
-
         static T[] Under<T>(string parent) where T : Component
         {
             return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.transform.parent != null && c.transform.parent.name == parent).ToArray();

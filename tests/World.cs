@@ -51,6 +51,13 @@ namespace Tests
             UnityEngine.Player.LoadScene(index);
         }
 
+        /// <summary>Puts the skier's camera there, as if it had skied there, for one frame.</summary>
+        protected static void MoveSkierTo(float x, float z)
+        {
+            InputManager.instance.Cam.transform.position = new UnityEngine.Vector3(x, 1.7f, z);
+            UnityEngine.Player.Frame();
+        }
+
         /// <summary>Runs frames of game time.</summary>
         protected static void Run(float seconds, float deltaTime = 1f / 60f)
         {

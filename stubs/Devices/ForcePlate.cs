@@ -13,7 +13,7 @@ namespace Devices
     /// A frame is FF FF FE, two counter bytes that are never FF, then rear-left, rear-right, front-right,
     /// front-left, each 3 bytes big-endian of kg * 10000 (17 bytes). Closing the port stops the data flow.
     /// </summary>
-    public class ForcePlate : IDisposable
+    public class ForcePlate : Device
     {
         public const int FramesPerSecond = 75;
         public const int FrameLength = 17;
@@ -23,27 +23,19 @@ namespace Devices
 
         private readonly object _loadsLock = new object();
         private double _rearLeft, _rearRight, _frontRight, _frontLeft;
-        private PseudoTerminal _terminal;
-        private Thread _thread;
-        private volatile bool _running;
         private volatile bool _streaming;
         private long _framesSent;
 
-        public ForcePlate(string linkPath, bool left, string serial = "0001")
+        public ForcePlate(string linkPath, bool left, string serial = "0001") : base(linkPath)
         {
-            LinkPath = linkPath;
             Left = left;
             Name = (left ? "KFORCEPlateL" : "KFORCEPlateR") + serial;
         }
 
-        public string LinkPath { get; private set; }
         public bool Left { get; private set; }
 
         /// <summary>The name answered to GET_NAME.</summary>
         public string Name { get; private set; }
-
-        /// <summary>The pseudo-terminal the link points to (once started).</summary>
-        public string SlaveName { get { return _terminal != null ? _terminal.SlaveName : null; } }
 
         /// <summary>True between START_DATAFLOW and STOP_DATAFLOW.</summary>
         public bool Streaming { get { return _streaming; } }
@@ -75,27 +67,6 @@ namespace Devices
             }
         }
 
-        /// <summary>Creates the pseudo-terminal and the link, and starts answering.</summary>
-        public void Start()
-        {
-            _terminal = new PseudoTerminal(LinkPath);
-            _running = true;
-            _thread = new Thread(Run) { IsBackground = true, Name = Name };
-            _thread.Start();
-        }
-
-        /// <summary>Stops, removes the link and closes the pseudo-terminal.</summary>
-        public void Dispose()
-        {
-            _running = false;
-            if (_thread != null)
-                _thread.Join();
-            _thread = null;
-            if (_terminal != null)
-                _terminal.Dispose();
-            _terminal = null;
-        }
-
         /// <summary>Builds the frame for the given counter and the current loads.</summary>
         public byte[] BuildFrame(long counter)
         {
@@ -116,7 +87,9 @@ namespace Devices
             return frame;
         }
 
-        private void Run()
+        protected override string ThreadName { get { return Name; } }
+
+        protected override void Run()
         {
             byte[] buffer = new byte[256];
             double period = 1000.0 / FramesPerSecond;

@@ -4,7 +4,8 @@ using LorreNix.PlatformPackage.StaticVR;
 
 /// <summary>
 /// The skier: StaticVR's smoothed axis moves the camera down the slope (towards -x) and steers it
-/// along z. Counts the gates the camera passes, and tells when it rides a bump.
+/// along z, and tilts it as the skier leans (MotionVR_Controller on that camera moves the platform).
+/// Counts the gates the camera passes, and tells when it rides a bump.
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -16,6 +17,10 @@ public class InputManager : MonoBehaviour
     public float MaxSpeed = 10;
     [Tooltip("Speed along z when leaning fully to one side, in m/s")]
     public float SteeringSpeed = 5;
+    [Tooltip("Pitch of the camera down the slope when leaning fully forward, in degrees")]
+    public float MaxPitch = 10;
+    [Tooltip("Roll of the camera into the turn when leaning fully to one side, in degrees")]
+    public float MaxRoll = 10;
 
     [Tooltip("Set by the start button, cleared on exit")]
     public bool playing;
@@ -31,6 +36,7 @@ public class InputManager : MonoBehaviour
     const float BumpEndDuration = 0.1f;
     float bumpEndTime;
     List<ArrowManager> gatesAhead = new List<ArrowManager>();
+    float yaw;
 
     void Awake()
     {
@@ -41,6 +47,7 @@ public class InputManager : MonoBehaviour
 
     void Start()
     {
+        yaw = Cam.transform.localEulerAngles.y;
         foreach (ArrowManager gate in FindObjectsOfType<ArrowManager>())
         {
             if (gate.transform.position.x < Cam.transform.position.x)
@@ -73,6 +80,9 @@ public class InputManager : MonoBehaviour
         {
             ComputedVerticalSpeed = 0;
         }
+        // Pitched down the slope as the skier leans forward, rolled into the turn (right side down
+        // when steering right); level when not playing.
+        Cam.transform.localEulerAngles = new Vector3(ComputedVerticalSpeed * MaxPitch, yaw, playing ? -XAxis * MaxRoll : 0);
 
         if (IsOnBumpEnd && Time.time - bumpEndTime >= BumpEndDuration)
         {

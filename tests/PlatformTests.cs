@@ -77,6 +77,9 @@ namespace Tests
                 Assert.InRange(skier.Cam.transform.position.z - start.z, -0.1f, 0.1f);
                 Assert.InRange(skier.ComputedVerticalSpeed, 0.6f, 0.7f);
                 Assert.Equal(skier.ComputedVerticalSpeed * 5 + 8, wind.WindSpeed, 4);
+                MotionVR_Utility.PitchAndRollFromTransform(skier.Cam.transform, out float pitch, out float roll);
+                Assert.Equal(skier.ComputedVerticalSpeed * skier.MaxPitch, pitch, 1);
+                Assert.Equal(0f, roll, 1);
 
                 left.SetLoads(25, 25, 5, 5);
                 right.SetLoads(25, 25, 5, 5);
@@ -90,6 +93,10 @@ namespace Tests
                 start = skier.Cam.transform.position;
                 Run(0.5f);
                 Assert.True(skier.Cam.transform.position.z > start.z + 0.5f, "More load on the right plate moves the skier to +z");
+                MotionVR_Utility.PitchAndRollFromTransform(skier.Cam.transform, out pitch, out roll);
+                Assert.Equal(skier.XAxis * skier.MaxRoll, roll, 1);
+                Assert.True(roll > 3f, "Steering right rolls the camera into the turn, right side down");
+                Assert.Equal(270f, skier.Cam.transform.localEulerAngles.y, 1);
                 Quit();
             }
         }
@@ -216,7 +223,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StartWaitsForTheP5MPWhichThenFollowsTheSkierCameraAndTheLeaningSkier()
+        public void StartWaitsForTheP5MPWhichThenFollowsTheLeaningSkierAndLevelsAfterTheRun()
         {
             UseP5MP(7);
             using (P5MPPlatform platform = new P5MPPlatform(7, Dir))
@@ -233,30 +240,38 @@ namespace Tests
                 Assert.True(MotionVR_Manager.GetCurrentSystem().isPlatformInitialized);
                 Assert.NotNull(InputManager.instance);
 
-                InputManager.instance.Cam.transform.localEulerAngles = new Vector3(5, -90, 0);
-                RunUntil(() => Reading() && Cylinders(platform) != "40959 40959 40959 40959");
+                Player.Act("click StartButton");
+                left.SetLoads(5, 5, 25, 25);
+                right.SetLoads(5, 5, 25, 25);
+                RunUntil(() => Reading() && InputManager.instance.YAxis > 0.666f);
+                Run(0.2f);
                 int[] cylinders = platform.LastCylinders;
-                Assert.True(cylinders[0] == cylinders[1] && cylinders[2] == cylinders[3]);
-                Assert.True((cylinders[0] - 40959) * (cylinders[2] - 40959) < 0, "Pitching moves the front and rear cylinders in opposite directions");
+                Assert.True(Math.Abs(cylinders[0] - cylinders[1]) <= 1 && Math.Abs(cylinders[2] - cylinders[3]) <= 1);
+                Assert.True((cylinders[0] - 40959) * (cylinders[2] - 40959) < 0, "Leaning forward moves the front and rear cylinders in opposite directions");
 
                 Player.Act("click SettingsButton");
                 Player.Frame();
                 MotionVR_AxisFeedBack feedback = UnityEngine.Object.FindObjectOfType<MotionVR_AxisFeedBack>();
                 LogicalModifiers modifiers = MotionVR_Manager.GetModifiers();
-                Assert.Equal(0.45f, Math.Abs(modifiers.Pitch), 3);
-                Assert.Equal("4.5", modifiers.Pitch > 0 ? feedback.informationFrontValue.text : feedback.informationRearValue.text);
-                Assert.Equal("0.0", modifiers.Pitch > 0 ? feedback.informationRearValue.text : feedback.informationFrontValue.text);
+                Assert.Equal(0.6f, modifiers.Pitch, 2);
+                Assert.Equal((10 * modifiers.Pitch).ToString("F1"), feedback.informationFrontValue.text);
+                Assert.Equal("0.0", feedback.informationRearValue.text);
                 Assert.Equal("10.0 °", feedback.informationFrontMax.text);
                 Assert.Equal("10.0 °", feedback.informationRightMax.text);
 
+                left.SetLoads(10, 10, 10, 10);
+                right.SetLoads(20, 20, 20, 20);
+                RunUntil(() => platform.LastCylinders[1] > platform.LastCylinders[0] + 1000 && platform.LastCylinders[2] > platform.LastCylinders[3] + 1000);
+                Player.Act("key Escape");
+                RunUntil(() => Cylinders(platform) == "40959 40959 40959 40959");
+
                 MotionVR_Manager.instance.FlexibleMode.isFlexibleModeEnable = true;
                 MotionVR_Manager.instance.FlexibleMode.allowFlexibleModeMixMedioLateral = true;
-                right.SetLoads(20, 20, 20, 20);
                 RunUntil(() => MotionVR_Manager.GetModifiers().Roll > 0.09f);
                 Run(0.1f);
                 modifiers = MotionVR_Manager.GetModifiers();
                 Assert.Equal(0.5f * Plates.GetAxis(true).x, modifiers.Roll, 3);
-                Assert.Equal(0.45f, Math.Abs(modifiers.Pitch), 3);
+                Assert.Equal(0f, modifiers.Pitch, 3);
                 RunUntil(() => platform.LastCylinders[1] > platform.LastCylinders[0] && platform.LastCylinders[2] > platform.LastCylinders[3]);
                 Quit();
             }

@@ -29,7 +29,7 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        internal readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 
         public bool SetFloat(string name, float value)
         {

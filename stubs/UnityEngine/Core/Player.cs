@@ -99,7 +99,7 @@ namespace UnityEngine
 
         static GameObject Named(string name, Func<GameObject, bool> wanted)
         {
-            GameObject found = World.gameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && wanted(g));
+            GameObject found = World.gameObjects.FirstOrDefault(g => g.name.Trim() == name && g.activeInHierarchy && wanted(g));
             if (found == null) Console.WriteLine("No active object named " + name);
             return found;
         }
@@ -130,17 +130,34 @@ namespace UnityEngine
             if (g == null) return;
             Transform t = g.transform;
             Console.WriteLine("GameObject " + g.name + " (tag " + g.tag + ")");
-            Console.WriteLine("  Transform: position " + t.position + ", localEulerAngles " + t.localEulerAngles + ", localScale " + t.localScale);
+            Console.WriteLine("  Transform: position " + t.position + ", localEulerAngles " + t.localEulerAngles + ", localScale " + t.localScale
+                + (t is RectTransform r ? ", anchoredPosition " + r.anchoredPosition + ", size " + r.sizeDelta : ""));
             foreach (Component c in g.GetComponents<Component>().Where(c => !(c is Transform)))
             {
-                Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
+                Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : "") + Seen(c));
                 foreach (var f in SerializedFields.AllFields(c.GetType()).Where(SerializedFields.IsSerialized))
                     Console.WriteLine("    " + f.Name + " = " + Describe(f.GetValue(c)));
             }
         }
 
+        /// <summary>What a person would see or hear of a component that its fields do not show.</summary>
+        static string Seen(Component c)
+        {
+            switch (c)
+            {
+                case SpriteRenderer s: return (s.enabled ? ": shown" : ": hidden") + ", colour " + s.color;
+                case Renderer r: return (r.enabled ? ": shown" : ": hidden") + ((r._material ?? r.sharedMaterial) is Material m ? ", material colour " + m.color : "");
+                case Rigidbody body: return ": angular velocity " + body.angularVelocity;
+                case AudioSource a: return (a.isPlaying ? ": playing " : ": stopped ") + Describe(a.clip) + (a.loop ? ", looping" : "");
+                default: return "";
+            }
+        }
+
         static string Describe(object value)
         {
+            if (value is Audio.AudioMixerGroup group && group != null) return group.name + " (AudioMixerGroup) of " + Describe(group.audioMixer);
+            if (value is Audio.AudioMixer mixer && mixer != null)
+                return mixer.name + " (AudioMixer) {" + string.Join(", ", mixer.parameters.Select(p => p.Key + " = " + p.Value.ToString("0.##", CultureInfo.InvariantCulture))) + "}";
             if (value is Object o) return o == null ? "None" : o.name + " (" + o.GetType().Name + ")";
             if (value is System.Collections.IList list && !(value is string)) return "[" + string.Join(", ", list.Cast<object>().Select(Describe)) + "]";
             return value == null ? "null" : value.ToString();

@@ -59,7 +59,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material _material;
+        internal Material _material;
 
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; }

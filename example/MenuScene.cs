@@ -1,3 +1,4 @@
+using System.Linq;
 using I2.Loc;
 using LorreNix;
 using LorreNix.FPSCounter;
@@ -64,8 +65,13 @@ namespace Start
             staticUI.Slider_Sensitivity.onValueChanged.AddListener(staticUI.SetSensitivity);
             staticUI.ButtonPlatformState.onClick.AddListener(staticUI.Activate);
             Button("TareButton", staticUI.transform, staticUI.Tare, "Tare");
-            staticUI.graphicsGameObjects = new[] { staticUI.lineRendererRaw_AP.gameObject, staticUI.lineRendererRaw_ML.gameObject, staticUI.lineRendererSmooth_AP.gameObject, staticUI.lineRendererSmooth_ML.gameObject };
-            staticUI.portStateGameObjects = new[] { staticUI.Text_PortsState.gameObject };
+            staticUI.graphicsGameObjects = new Component[] { staticUI.lineRendererRaw_AP, staticUI.lineRendererRaw_ML, staticUI.lineRendererSmooth_AP, staticUI.lineRendererSmooth_ML, staticUI.Text_Graphics,
+                staticUI.Text_RaxData2, staticUI.Text_SmoothData, staticUI.Text_FrontLabel, staticUI.Text_RearLabel, staticUI.Text_LeftLabel, staticUI.Text_RightLabel }.Select(c => c.gameObject).ToArray();
+            staticUI.portStateGameObjects = new[] { staticUI.Text_PortsState.gameObject, staticUI.Text_PortsStateTitle.gameObject };
+            Under(staticUI.PopUpDisconnected.transform, staticUI.Text_PopUpDisconnectedHeader, staticUI.Text_PopUpDisconnedtedLabel);
+            Under(staticUI.PopUpTare.transform, staticUI.Text_PopUpTareHeader, staticUI.Text_PopUpTareLabel);
+            Under(staticUI.informationPanel, staticUI.informationPanelTitle, staticUI.informationPanelContent);
+            Under(staticUI.ButtonPlatformState, staticUI.Text_searchButton);
             staticUI.informationPanel.gameObject.SetActive(false);
             headers[0].onValueChanged.AddListener(staticUI.gameObject.SetActive);
 
@@ -75,7 +81,6 @@ namespace Start
             motionUI.SliderGlobal = Slider("AmplitudeSlider", motionPanel.transform, 0f, 1f, 1f);
             Fill(Add<MotionVR_AxisFeedBack>("AxisFeedBack", motionPanel.transform));
             Fill(Add<MotionVR_UI_FactorSettings>("FactorSettings", motionPanel.transform));
-            headers[1].isOn = true;
             headers[1].onValueChanged.AddListener(motionPanel.SetActive);
 
             // Information tab.
@@ -87,7 +92,7 @@ namespace Start
             Add<Text>("BrowseLabel", information.Button_Browse.transform);
             information.Button_Browse.onClick.AddListener(information.BrowseAndSetFolder);
             information.startRecordingButton.onClick.AddListener(information.StartRecording);
-            information.gameObject.SetActive(false);
+            Under(information.Button_StopRecording.transform, information.Text_StopRecording);
             headers[2].onValueChanged.AddListener(information.gameObject.SetActive);
 
             // Sub-panels, always in view.
@@ -107,14 +112,20 @@ namespace Start
             EmergencyButtons_UIManager emergency = Fill(Add<EmergencyButtons_UIManager>("EmergencyButtons", canvas));
             Button stop = Button("EmergencyStop", emergency.transform, emergency.SetEmergencyStop);
             Button release = Button("EmergencyRelease", emergency.transform, emergency.StopEmergencyStop);
+            Under(emergency.emergencyPopUp.transform, emergency.emergencyPanelHeader, emergency.emergencyPanelContent);
             emergency.emergencyStopButtons = new[] { stop };
             emergency.restartButtons = new[] { release };
             emergency.emergencyStopButtonLabels = new[] { stop.GetComponentInChildren<Text>() };
             emergency.emergencyReleaseButtonLabels = new[] { release.GetComponentInChildren<Text>() };
 
-            Fill(Add<InformationPanel_SubUIManager>("RecordingIndicator", canvas));
+            InformationPanel_SubUIManager recording = Fill(Add<InformationPanel_SubUIManager>("RecordingIndicator", canvas));
+            Under(recording.RecordingPanel.transform, recording.Text_Recording, recording.Image_Rec);
             FPSCounterPanel fps = Add<FPSCounterPanel>("FPSCounter", canvas);
             fps.TextValue = Add<Text>("FPSValue", fps.transform);
+
+            // The headers are tabs, all on so that every panel wakes: their group starts after the panels and keeps the first.
+            ToggleGroup tabs = headerBar.gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle header in headers) { header.isOn = true; header.group = tabs; }
 
             MainPlatformPanel_UIManager main = canvas.gameObject.AddComponent<MainPlatformPanel_UIManager>();
             main.settingsPanel = settingsPanel;

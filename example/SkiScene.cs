@@ -44,6 +44,7 @@ namespace Start
             PatientManager_AutoStart_Exercice autoStart = Fill(Add<PatientManager_AutoStart_Exercice>("AutoStart", canvas));
             autoStart.AutoStartEnabled = true;
             autoStart.startButton = start;
+            Under(autoStart.canvas.transform, autoStart.timeBeforeStartText, autoStart.timerClockwise);
 
             // Sounds.
             AudioManager audio = Add<AudioManager>("AudioManager");

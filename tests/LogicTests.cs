@@ -33,7 +33,9 @@ namespace Tests
         public void RecordingWritesTheChosenColumnsARowAFrameAndTheSummary()
         {
             InformationPanel_UIManager information = OpenInformationTab();
-            GameObject indicator = UnityEngine.Object.FindObjectOfType<InformationPanel_SubUIManager>().RecordingPanel;
+            InformationPanel_SubUIManager recording = UnityEngine.Object.FindObjectOfType<InformationPanel_SubUIManager>();
+            GameObject indicator = recording.RecordingPanel;
+            Assert.False(recording.Text_Recording.gameObject.activeInHierarchy);
             Player.Act("type InputField_Path " + Dir);
             Player.Act("click Toggle_RecordRawData");
             Player.Act("click Toggle_RecordSmoothData");
@@ -44,7 +46,7 @@ namespace Tests
 
             Player.Act("click Button_StopRecording");
             Player.Frame();
-            Assert.False(indicator.activeSelf || information.Button_StopRecording.activeSelf);
+            Assert.False(indicator.activeSelf || information.Button_StopRecording.activeSelf || recording.Text_Recording.gameObject.activeInHierarchy);
             string file = Assert.Single(Directory.GetFiles(Dir, "Record_Ski_" + DateTime.Now.ToString("yyyy_MM_dd") + "_*.csv"));
             string[] lines = File.ReadAllLines(file);
             Assert.Equal("Extract from Solvira software : Ski", lines[2]);
@@ -61,27 +63,29 @@ namespace Tests
         public void DeveloperOptionsUnlockTheGraphicsAndPortStateToggles()
         {
             OpenInformationTab();
-            GameObject[] graphics = UnityEngine.Object.FindObjectOfType<StaticVR_UIManager>().graphicsGameObjects;
-            GameObject portsState = UnityEngine.Object.FindObjectOfType<StaticVR_UIManager>().portStateGameObjects[0];
             Player.Act("click Toggle_DisplayGraphics");
             Assert.False(GlobalSettings.Instance.developerOption_GraphicsEnabled);
 
             Player.Act("click Toggle_EnableDeveloperOptions");
             Player.Frame();
             Player.Act("click Toggle_DisplayGraphics");
+            Player.Act("click Header_StaticVR");
             Player.Frame();
+            StaticVR_UIManager panel = UnityEngine.Object.FindObjectOfType<StaticVR_UIManager>();
             Assert.True(GlobalSettings.Instance.IsGraphicsEnabled());
             Assert.False(GlobalSettings.Instance.IsPortStatesEnabled());
-            Assert.All(graphics, g => Assert.True(g.activeSelf));
-            Assert.False(portsState.activeSelf);
+            Assert.All(panel.graphicsGameObjects, g => Assert.True(g.activeSelf));
+            Assert.All(panel.portStateGameObjects, g => Assert.False(g.activeSelf));
 
+            Player.Act("click Header_Information");
             Player.Act("click Toggle_DisplayState");
             Player.Act("click Toggle_EnableDeveloperOptions");
+            Player.Act("click Header_StaticVR");
             Player.Frame();
             Assert.True(GlobalSettings.Instance.developerOption_GraphicsEnabled && GlobalSettings.Instance.developerOption_PortStatesEnabled);
             Assert.False(GlobalSettings.Instance.IsGraphicsEnabled() || GlobalSettings.Instance.IsPortStatesEnabled());
-            Assert.All(graphics, g => Assert.False(g.activeSelf));
-            Assert.False(portsState.activeSelf);
+            Assert.All(panel.graphicsGameObjects, g => Assert.False(g.activeSelf));
+            Assert.All(panel.portStateGameObjects, g => Assert.False(g.activeSelf));
         }
 
         [Fact]
@@ -216,13 +220,13 @@ namespace Tests
             Player.Frame();
             Assert.True(MotionVR_Manager.instance.isInEmergencyStop);
             Assert.False(emergency.emergencyStopButtons[0].gameObject.activeSelf);
-            Assert.True(emergency.restartButtons[0].gameObject.activeSelf && emergency.emergencyPopUp.activeSelf);
+            Assert.True(emergency.restartButtons[0].gameObject.activeSelf && emergency.emergencyPanelContent.gameObject.activeInHierarchy);
 
             Player.Act("click EmergencyRelease");
             Player.Frame();
             Assert.False(MotionVR_Manager.instance.isInEmergencyStop);
             Assert.True(emergency.emergencyStopButtons[0].gameObject.activeSelf);
-            Assert.False(emergency.restartButtons[0].gameObject.activeSelf || emergency.emergencyPopUp.activeSelf);
+            Assert.False(emergency.restartButtons[0].gameObject.activeSelf || emergency.emergencyPopUp.activeSelf || emergency.emergencyPanelContent.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -231,6 +235,7 @@ namespace Tests
             LoadScene(0);
             Player.Frame();
             Player.Act("click SettingsButton");
+            Player.Act("click Header_MotionVR");
             Player.Frame();
             MotionVR_UI_FactorSettings sliders = UnityEngine.Object.FindObjectOfType<MotionVR_UI_FactorSettings>();
             Player.Act("slide AmplitudeSlider 0.3");

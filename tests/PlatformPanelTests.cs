@@ -1,4 +1,5 @@
 using LorreNix.PlatformPackage.MotionVR;
+using LorreNix.PlatformPackage.StaticVR;
 using LorreNix.PlatformPackage.UI;
 using UnityEngine;
 using Xunit;
@@ -28,8 +29,12 @@ namespace Tests
             LoadScene(0);
             Player.Frame();
             Player.Act("click SettingsButton");
+            Player.Act("click Header_MotionVR");
+            Player.Act("click Header_MotionVR");
             Run(0.1f);
             MotionVR_UIManager panel = Object.FindObjectOfType<MotionVR_UIManager>();
+            Assert.True(panel != null && Object.FindObjectOfType<StaticVR_UIManager>() == null && Object.FindObjectOfType<InformationPanel_UIManager>() == null,
+                "A header (clicked again too) shows its own panel alone");
             Player.Act("slide AmplitudeSlider 0.4");
             MotionVR_Factors factors = MotionVR_Manager.GetCurrentFactors();
             Assert.All(new[] { factors.Factor_Front, factors.Factor_Rear, factors.Factor_Left, factors.Factor_Right, factors.Factor_Up, factors.Factor_Down },

@@ -112,13 +112,13 @@ namespace Tests
                 Player.Act("click SettingsButton");
                 Run(0.1f);
                 StaticVR_UIManager panel = UnityEngine.Object.FindObjectOfType<StaticVR_UIManager>();
-                Assert.True(panel.PopUpDisconnected.activeSelf);
+                Assert.True(panel.PopUpDisconnected.activeSelf && UnityEngine.Object.FindObjectOfType<MotionVR_UIManager>() == null, "The settings open on the StaticVR tab alone");
 
                 left.Start();
                 right.Start();
                 RunUntil(() => Reading() && Math.Abs(Plates.GetTotalWeight(false) - 4f) < 0.01f);
                 Player.Frame();
-                Assert.False(panel.PopUpDisconnected.activeSelf);
+                Assert.False(panel.PopUpDisconnected.activeSelf || panel.Text_PopUpDisconnedtedLabel.gameObject.activeInHierarchy);
                 Assert.True(panel.PopUpTare.activeSelf, "4 kg in all is an inconsistent weight");
                 Assert.Equal(0f, Plates.GetRightPercentage(false));
                 Assert.Equal(Vector2.zero, Plates.GetAxis(false));
@@ -127,7 +127,7 @@ namespace Tests
                 left.SetLoads(5, 5, 5, 5);
                 right.SetLoads(20, 20, 20, 20);
                 RunUntil(() => panel.Text_TotalWeight.text == "Total weight:\n100.0kg");
-                Assert.False(panel.PopUpTare.activeSelf);
+                Assert.False(panel.PopUpTare.activeSelf || panel.Text_PopUpTareLabel.gameObject.activeInHierarchy);
                 Assert.Equal("20.0\n20.0%", panel.Text_LeftWeight.text);
                 Assert.Equal("80.0\n80.0%", panel.Text_RightWeight.text);
                 Assert.Equal("State: Running", panel.TextPlatformState.text);
@@ -138,6 +138,7 @@ namespace Tests
                 Player.Frame();
                 Assert.False(panel.Text_PortsState.gameObject.activeSelf);
                 Player.Act("click Toggle_DisplayState");
+                Player.Act("click Header_StaticVR");
                 RunUntil(() => panel.Text_PortsState.text.Contains(" - /dev/ttyUSB1: Right platform found!\n"));
 
                 RunUntil(() => Math.Abs(Plates.GetTotalWeight(true) - 100f) < 0.01f);
@@ -250,6 +251,7 @@ namespace Tests
                 Assert.True((cylinders[0] - 40959) * (cylinders[2] - 40959) < 0, "Leaning forward moves the front and rear cylinders in opposite directions");
 
                 Player.Act("click SettingsButton");
+                Player.Act("click Header_MotionVR");
                 Player.Frame();
                 MotionVR_AxisFeedBack feedback = UnityEngine.Object.FindObjectOfType<MotionVR_AxisFeedBack>();
                 LogicalModifiers modifiers = MotionVR_Manager.GetModifiers();

@@ -282,6 +282,9 @@ namespace Tests
                     Assert.True(ask("inspect SkierCamera", "playing = False"), output.ToString());
                     Assert.Matches("Text timeBeforeStartText: [12],[0-9]", output.ToString());
                     Assert.True(ask("inspect SkierCamera", "playing = True"), output.ToString());
+                    lock (output) output.Clear();
+                    Assert.True(ask("screen", "Slider VolumeSlider"), output.ToString());
+                    Assert.DoesNotContain("timeBeforeStartText", output.ToString());
                     program.StandardInput.WriteLine("quit");
                     Assert.True(program.WaitForExit(10000));
                 }

@@ -1,5 +1,6 @@
-// Stands in for the Unity engine: UnityEngine.UI.Selectable, Button, Toggle, Slider and InputField (the controls; a click arrives as IPointerClickHandler.OnPointerClick).
+// Stands in for the Unity engine: UnityEngine.UI.Selectable, Button, Toggle, ToggleGroup, Slider and InputField (the controls; a click arrives as IPointerClickHandler.OnPointerClick).
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -52,20 +53,36 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { m_Group = value; value.toggles.Add(this); }
+        }
 
         /// <summary>
-        /// Setting a different value fires onValueChanged with it; the same value does nothing.
+        /// Setting a different value fires onValueChanged with it; the same value does nothing. In a
+        /// group, the toggle on stays on until another one turns on (allowSwitchOff off).
         /// </summary>
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
-                if (m_IsOn == value)
-                    return;
-                m_IsOn = value;
-                onValueChanged.Invoke(m_IsOn);
+                if (value || m_Group == null)
+                    Set(value);
             }
+        }
+
+        internal void Set(bool value)
+        {
+            if (m_IsOn == value)
+                return;
+            m_IsOn = value;
+            if (value && m_Group != null)
+                m_Group.NotifyToggleOn(this);
+            onValueChanged.Invoke(m_IsOn);
         }
 
         /// <summary>
@@ -76,6 +93,29 @@ namespace UnityEngine.UI
             if (!isActiveAndEnabled || !interactable)
                 return;
             isOn = !isOn;
+        }
+    }
+
+    /// <summary>
+    /// Tabs: turning one toggle of the group on turns the others off (their onValueChanged fires).
+    /// </summary>
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in toggles)
+                if (other != toggle)
+                    other.Set(false);
+        }
+
+        // As Unity's ToggleGroup when it starts (EnsureValidState): of the toggles on, the first stays on.
+        void Start()
+        {
+            Toggle first = toggles.Find(t => t.isOn);
+            if (first != null)
+                NotifyToggleOn(first);
         }
     }
 

@@ -45,7 +45,7 @@ public class ProgramFinder : MonoBehaviour
                 {
                     using (StreamReader sr = new StreamReader(directoryInfo.FullName + "/GPData.path"))
                     {
-                        string line = sr.ReadToEnd();
+                        string line = sr.ReadToEnd().Trim();
                         if (line != null && line != string.Empty && Directory.Exists(line))
                         {
                             return line;
@@ -62,7 +62,7 @@ public class ProgramFinder : MonoBehaviour
                 {
                     using (StreamReader sr = new StreamReader(directoryInfo.FullName + "/SolviraData.path"))
                     {
-                        string line = sr.ReadToEnd();
+                        string line = sr.ReadToEnd().Trim();
                         if (line != null && line != string.Empty && Directory.Exists(line))
                         {
                             return line;

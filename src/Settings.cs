@@ -125,7 +125,7 @@ public class Settings : MonoBehaviour {
 
         try
 		{
-			return float.Parse( instance.settings[key] );
+			return float.Parse( instance.settings[key], System.Globalization.CultureInfo.InvariantCulture );
 		}catch(Exception)
 		{
 			throw new FormatException( "Can't parse argument to float" );

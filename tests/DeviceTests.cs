@@ -4,6 +4,7 @@ using System.Threading;
 using Devices;
 using LorreNix.PlatformPackage;
 using LorreNix.PlatformPackage.MotionVR;
+using LorreNix.PlatformPackage.Recorder;
 using LorreNix.PlatformPackage.StaticVR;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,8 @@ namespace Tests
             {
                 left.SetLoads(10, 10, 10, 10);
                 right.SetLoads(20, 20, 20, 20);
+                int restarts = 0;
+                left.Log = line => { if (line.Contains("START_DATAFLOW (already streaming)")) Interlocked.Increment(ref restarts); };
                 left.Start();
                 right.Start();
                 LoadScene(0);
@@ -33,6 +36,11 @@ namespace Tests
                 Assert.Equal(1f / 3f, input.GetLeftPercentage(false), 3);
                 Assert.Equal(new Vector2(0.5f, 0.5f), input.GetLeftCenterOfPressure(false));
                 Assert.True(input.GetAxis(false).x > 0.1f, "More load on the right plate moves the axis to the right");
+                string record = Path.Combine(Dir, "record.csv");
+                DataRecorder.GetSingleton().StartRecording(record, true, false, false);
+                Run(0.1f);
+                DataRecorder.GetSingleton().StopRecording();
+                Assert.Contains("Length;0;0;", File.ReadAllLines(record));
 
                 right.SetLoads(20, 20, 40, 40);
                 RunUntil(() => Math.Abs(input.GetTotalWeight(true) - 160f) < 0.01f);
@@ -44,6 +52,7 @@ namespace Tests
                 RunUntil(() => Math.Abs(input.GetTotalWeight(true)) < 0.5f);
                 Assert.Contains("\"rightBaseline\":{\"frontLeft\":40.0", File.ReadAllText("C:/Solvira/Settings/tare.config"));
 
+                RunUntil(() => restarts > 0, 40f); // the data flow is started again every 30 s
                 Player.Act("quit");
                 Player.Frame();
                 Assert.True(Player.HasQuit);

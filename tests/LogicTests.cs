@@ -244,7 +244,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnalysisAveragesMeasuresAmplitudeFromZeroAndSmoothedLengthThenResets()
+        public void AnalysisAveragesMeasuresAmplitudeAndSmoothedLengthThenResets()
         {
             StaticVR_Analysis analysis = new StaticVR_Analysis();
             analysis.AddNewPosition(new Vector2(0.3f, 0.6f));
@@ -252,9 +252,12 @@ namespace Tests
             analysis.AddNewPosition(new Vector2(0.9f, 0f));
             Assert.Equal(0.7f, analysis.averagePosition.x, 5);
             Assert.Equal(0.2f, analysis.averagePosition.y, 5);
-            Assert.Equal(0.9f, analysis.movementAmplitude.x, 5);
+            Assert.Equal(0.6f, analysis.movementAmplitude.x, 5);
             Assert.Equal(0.6f, analysis.movementAmplitude.y, 5);
             Assert.Equal(0.5f * Math.Sqrt(2), analysis.movementLength, 5);
+            analysis.AddNewPosition(new Vector2(0f, 1f));
+            analysis.AddNewPosition(new Vector2(1f, 0f));
+            Assert.True(analysis.movementFrequency.x > 0 && analysis.movementFrequency.y > 0, "The smoothed moves turned back twice");
 
             analysis.Reset();
             Assert.Equal(Vector2.zero, analysis.averagePosition);
@@ -262,8 +265,9 @@ namespace Tests
             Assert.Equal(0f, analysis.movementLength);
             analysis.AddNewPosition(new Vector2(-0.5f, 0.25f));
             Assert.Equal(new Vector2(-0.5f, 0.25f), analysis.averagePosition);
-            Assert.Equal(new Vector2(0.5f, 0.25f), analysis.movementAmplitude);
+            Assert.Equal(Vector2.zero, analysis.movementAmplitude);
             Assert.Equal(0f, analysis.movementLength);
+            Assert.Equal(Vector2.zero, analysis.movementFrequency);
         }
     }
 }

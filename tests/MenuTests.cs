@@ -167,6 +167,9 @@ namespace Tests
             RectTransform label = (RectTransform)moving.GetComponentInChildren<MP_ButtonTextFitter>().transform;
             Assert.Equal(new Vector3(0, 0, 90), label.localEulerAngles);
             Assert.Equal(new Vector2(200, 40), label.sizeDelta);
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>()) canvas.scaleFactor = 1.5f;
+            Player.Frame();
+            Assert.Equal(new Vector2(200, 40), label.sizeDelta);
         }
 
         [Fact]
@@ -262,8 +265,13 @@ namespace Tests
             Run(0.05f);
             Assert.False(SkiLoaded);
 
-            Player.Act("mouse 960 540");
-            Run(0.05f);
+            // Quit's trigger reaches over Start's: the cursor crosses both, then leaves Quit first.
+            Object.FindObjectsOfType<Button>().Single(b => b.name == "QuitButton").GetComponent<BoxCollider>().size = new Vector3(1, 3.6f, 1);
+            foreach (string y in new[] { "400", "500", "540" })
+            {
+                Player.Act("mouse 960 " + y);
+                Run(0.05f);
+            }
             Player.Act("press");
             Run(0.05f);
             Assert.True(SkiLoaded);

@@ -123,6 +123,10 @@ namespace Tests
                 Assert.Equal(0f, Plates.GetRightPercentage(false));
                 Assert.Equal(Vector2.zero, Plates.GetAxis(false));
                 RunUntil(() => panel.Text_RightWeight.text == "3.0\n0.0%");
+                StaticVR_SubUIManager subPanel = UnityEngine.Object.FindObjectOfType<StaticVR_SubUIManager>();
+                subPanel.isVisible = false;
+                Player.Frame();
+                subPanel.isVisible = true;
 
                 left.SetLoads(5, 5, 5, 5);
                 right.SetLoads(20, 20, 20, 20);
@@ -131,7 +135,7 @@ namespace Tests
                 Assert.Equal("20.0\n20.0%", panel.Text_LeftWeight.text);
                 Assert.Equal("80.0\n80.0%", panel.Text_RightWeight.text);
                 Assert.Equal("State: Running", panel.TextPlatformState.text);
-                RunUntil(() => UnityEngine.Object.FindObjectOfType<StaticVR_SubUIManager>().Text_TotalWeight.text == "Total weight:\n100.0kg");
+                RunUntil(() => subPanel.Text_TotalWeight.text == "Total weight:\n100.0kg");
 
                 Player.Act("click Header_Information");
                 Player.Act("click Toggle_EnableDeveloperOptions");
@@ -205,6 +209,23 @@ namespace Tests
                 Assert.True(Player.HasQuit);
                 Assert.Contains("\"leftCOMPortName\":\"/dev/ttyUSB0\",\"rightCOMPortName\":\"/dev/ttyUSB1\"", File.ReadAllText(Path.Combine(DataFolder, "StaticVR.settings")));
                 Assert.Equal("/dev/ttyUSB1", StaticVR_UserSettings.LoadUserSettings().rightCOMPortName);
+            }
+        }
+
+        [Fact]
+        public void SavedPortNamesAreReadFirstAndTheOtherPortsAreClosed()
+        {
+            Directory.CreateDirectory(DataFolder);
+            File.WriteAllText(Path.Combine(DataFolder, "StaticVR.settings"), "{\"leftCOMPortName\":\"/dev/ttyUSB0\",\"rightCOMPortName\":\"/dev/ttyUSB1\"}");
+            using (ForcePlate left = Plate(true, 10, 10, 10, 10))
+            using (ForcePlate right = Plate(false, 10, 10, 10, 10))
+            using (ForcePlate other = new ForcePlate("/dev/ttyUSB2", true, "0002"))
+            {
+                other.Start();
+                LoadScene(0);
+                RunUntil(() => Reading() && StaticVR_Manager.instance.portsState.ContainsValue("Cancelled!"));
+                Assert.Equal("Cancelled!", StaticVR_Manager.instance.portsState["/dev/ttyUSB2"]);
+                Quit();
             }
         }
 

@@ -36,6 +36,10 @@ namespace Tests
 
             Assert.Equal(7, Settings.GetInt("count"));
             Assert.Equal(2.5f, Settings.GetFloat("ratio"));
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try { Assert.Equal(2.5f, Settings.GetFloat("ratio")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             Assert.True(Settings.GetBool("show"));
             Assert.Equal("x", Settings.GetString("name"));
             Assert.Throws<FormatException>(() => Settings.GetInt("name"));

@@ -102,9 +102,11 @@ namespace I2.Loc
             {
                 StreamReader sr = new StreamReader( GP_FILE_PATH );
 
-                string line = Decrypt( sr.ReadToEnd( ), _KeySalt );
+                string cipherText = sr.ReadToEnd( );
 
                 sr.Close( );
+
+                string line = Decrypt( cipherText, _KeySalt );
 
                 if ( line.Contains( "French" ) )
                 {

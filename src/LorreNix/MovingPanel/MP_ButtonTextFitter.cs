@@ -76,8 +76,8 @@ namespace LorreNix.MovingPanel
             if (parent_canvas && parent_rectTransform && rectTransform)
             {
                 rectTransform.localEulerAngles = Vector3.forward * 90;
-                // Example: a 40x200 parent at scaleFactor 1.5 gives 300x60.
-                rectTransform.sizeDelta = new Vector2(parent_rectTransform.rect.height, parent_rectTransform.rect.width) * parent_canvas.scaleFactor;
+                // Example: a 40x200 parent gives 200x40, at any scaleFactor (both rects are in canvas units).
+                rectTransform.sizeDelta = new Vector2(parent_rectTransform.rect.height, parent_rectTransform.rect.width);
             }
         }
     }

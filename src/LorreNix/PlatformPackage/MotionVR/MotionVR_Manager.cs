@@ -139,7 +139,7 @@ namespace LorreNix.PlatformPackage.MotionVR
         void OnApplicationQuit()
         {
             // Prevent to close the application until the stop sequence is over.
-            if (GetCurrentSystem().isPlatformConnected && GetCurrentSystem().isPlatformInitialized)
+            if (IsCurrentSystemValid() && GetCurrentSystem().isPlatformConnected && GetCurrentSystem().isPlatformInitialized)
             {
                 Application.CancelQuit();
             }
@@ -418,15 +418,15 @@ namespace LorreNix.PlatformPackage.MotionVR
         IEnumerator _GoToRegularPosition()
         {
             // set modifiers back to user side (joystick)
-            this.isOverrided = true;
-            isParked = false;
-            isCentered = false;
-
             LogicalModifiers origin = isOverrided ? _overridedLogicalModifiers : _currentLogicalModifiers;
             if (origin == null)
             {
                 origin = new LogicalModifiers(0, 0, 0);
             }
+
+            this.isOverrided = true;
+            isParked = false;
+            isCentered = false;
 
             LogicalModifiers destination = _wantedLogicalModifiers;
             if (destination == null)

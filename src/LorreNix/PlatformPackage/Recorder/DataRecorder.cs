@@ -279,7 +279,7 @@ namespace LorreNix.PlatformPackage.Recorder
                 max = StoredData.Max(max, newData);
 
             if (length == null)
-                length = new StoredData(newData);
+                length = new StoredData(Vector2.zero, Vector2.zero, new LogicalModifiers(0, 0, 0));
             else
                 length = length + StoredData.Abs(newData - last);
 
@@ -294,6 +294,8 @@ namespace LorreNix.PlatformPackage.Recorder
                 "Amplitude;",
                 "Length;"
             };
+            if (average == null) // stopped before the first line was written
+                return formulasLines;
             string[] ls;
             if (_recordStaticVRRawData)
             {

@@ -141,7 +141,7 @@ namespace LorreNix.PlatformPackage.StaticVR
                 if (StaticVR_Manager.instance.Verbose)
                     Debug.Log("<color=#0BA8E8><b>[StaticVR/Thread]</b></color> Started! " + GetPortName());
 
-                System.Diagnostics.Stopwatch timerOfPlatformCommunication = new System.Diagnostics.Stopwatch();
+                System.Diagnostics.Stopwatch timerOfPlatformCommunication = System.Diagnostics.Stopwatch.StartNew();
 
                 if (StaticVR_Manager.instance.Verbose)
                     Debug.Log("<color=#0BA8E8><b>[StaticVR/Thread]</b></color> Start reading loop!");

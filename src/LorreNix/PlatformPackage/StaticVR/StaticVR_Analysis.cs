@@ -13,8 +13,8 @@ namespace LorreNix.PlatformPackage.StaticVR
         public float movementLength = 0;
 
         private int _nbValue = 0;
-        private Vector2 _movementMin = Vector2.zero;
-        private Vector2 _movementMax = Vector2.zero;
+        private Vector2 _movementMin = new Vector2(float.MaxValue, float.MaxValue);
+        private Vector2 _movementMax = new Vector2(float.MinValue, float.MinValue);
 
         private List<Vector2> _positionsList = new List<Vector2>();
         private List<Vector2> _positionsListSmoothed = new List<Vector2>();
@@ -35,11 +35,14 @@ namespace LorreNix.PlatformPackage.StaticVR
             movementAmplitude = Vector2.zero;
             movementFrequency = Vector2.zero;
 
-            _movementMin = Vector2.zero;
-            _movementMax = Vector2.zero;
+            _movementMin = new Vector2(float.MaxValue, float.MaxValue);
+            _movementMax = new Vector2(float.MinValue, float.MinValue);
 
             _positionsList = new List<Vector2>();
             _positionsListSmoothed = new List<Vector2>();
+
+            frequencyListX = new List<float>();
+            frequencyListY = new List<float>();
 
             _lastInversionReceptionTimeX = DateTime.Now;
             _lastInversionReceptionTimeY = DateTime.Now;

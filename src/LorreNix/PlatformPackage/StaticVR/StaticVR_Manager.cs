@@ -528,15 +528,13 @@ namespace LorreNix.PlatformPackage.StaticVR
                     }
                 }
 
-                if (!LeftPlatform.IsPortReady() || !RightPlatform.IsPortReady())
+                // Searches the other ports, or closes them once both platforms are found.
+                for (int i = ports.Length - 1; i >= 0; i--)
                 {
-                    for (int i = ports.Length - 1; i >= 0; i--)
-                    {
-                        if ((LeftPlatform.IsPortReady() && LeftPlatform.GetPortName() == ports[i]) ||
-                            (RightPlatform.IsPortReady() && RightPlatform.GetPortName() == ports[i]))
-                            continue;
-                        SearchForPlateformName(ref serialPorts[i], ports[i]);
-                    }
+                    if ((LeftPlatform.IsPortReady() && LeftPlatform.GetPortName() == ports[i]) ||
+                        (RightPlatform.IsPortReady() && RightPlatform.GetPortName() == ports[i]))
+                        continue;
+                    SearchForPlateformName(ref serialPorts[i], ports[i]);
                 }
 
                 if (LeftPlatform.IsPortReady() && RightPlatform.IsPortReady())
@@ -616,7 +614,7 @@ namespace LorreNix.PlatformPackage.StaticVR
                         result = CompareName(message);
                     } while (result == 0);
                 }
-                catch (TimeoutException timeoutException)
+                catch (Exception readException)
                 {
                     if (result <= 0)
                     {
@@ -628,7 +626,7 @@ namespace LorreNix.PlatformPackage.StaticVR
                         }
 
                         serialPort = null;
-                        Debug.LogWarning("<color=#0BA8E8><b>[StaticVR/ThreadException]</b></color> Can't read on port " + portName + " : " + timeoutException.Message);
+                        Debug.LogWarning("<color=#0BA8E8><b>[StaticVR/ThreadException]</b></color> Can't read on port " + portName + " : " + readException.Message);
                         AddStateMessage(portName, "Can't read on port!");
 
                         return;

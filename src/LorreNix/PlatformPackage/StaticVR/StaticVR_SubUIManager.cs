@@ -50,6 +50,13 @@ namespace LorreNix.PlatformPackage.StaticVR
             SubPlatformPanel_UIManager.instance.ToggleStaticVRSubPanel(isVisible);
         }
 
+        // Hiding the panel stops its coroutines: refresh again when it shows.
+        void OnEnable()
+        {
+            if (translation_totalWeight != null)
+                StartCoroutine(RefreshTexts());
+        }
+
         private void Update()
         {
             ValuesToInterface();

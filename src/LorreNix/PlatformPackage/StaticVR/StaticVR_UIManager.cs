@@ -305,7 +305,7 @@ namespace LorreNix.PlatformPackage.StaticVR
             List<Vector2> result = new List<Vector2>();
             for (int i = 0; i < Mathf.Min(maxCount, list.Count); i++)
             {
-                result.Add(new Vector2(i / (Mathf.Min(maxCount, list.Count) - 1f), 0.5f + (list[i] / 2f)));
+                result.Add(new Vector2(i / Mathf.Max(1f, Mathf.Min(maxCount, list.Count) - 1f), 0.5f + (list[i] / 2f)));
             }
             return result.ToArray();
         }

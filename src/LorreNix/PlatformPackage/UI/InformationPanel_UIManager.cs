@@ -115,15 +115,15 @@ namespace LorreNix.PlatformPackage.UI
             Toggle_DisplayState.isOn = GlobalSettings.Instance.developerOption_PortStatesEnabled;
 
             Toggle_RecordRawData.interactable =
-                DataRecorder.GetSingleton().IsRecording() ||
+                !DataRecorder.GetSingleton().IsRecording() &&
                 StaticVR_Manager.IsActive();
 
             Toggle_RecordSmoothData.interactable =
-                DataRecorder.GetSingleton().IsRecording() ||
+                !DataRecorder.GetSingleton().IsRecording() &&
                 StaticVR_Manager.IsActive();
 
             Toggle_RecordPlatformData.interactable =
-                DataRecorder.GetSingleton().IsRecording() ||
+                !DataRecorder.GetSingleton().IsRecording() &&
                 (MotionVR_Manager.IsCurrentSystemValid() &&
                 MotionVR_Manager.instance != null &&
                 MotionVR_Manager.instance.isActive);

@@ -50,7 +50,7 @@ public class GateVisibilityManager : MonoBehaviour
                 }
                 else
                 {
-                    var newMinAlpha = (horizontalTmp - distanceHide) / (distanceHide * 1);
+                    var newMinAlpha = (horizontalTmp - distanceHide) / distanceHide;
                     // Alpha only goes down here, so the gate never brightens while the camera is
                     // close.
                     if (newMinAlpha < minAlpha)

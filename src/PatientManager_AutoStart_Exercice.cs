@@ -91,14 +91,12 @@ public class PatientManager_AutoStart_Exercice : MonoBehaviour
                 var time = Mathf.Max(arg_autostartTimer - (_elapsedTime), 0);
 
                 // Text UI formatting (ex: 8,1)
-                timeBeforeStartText.text = "" + $"<size=200>{Mathf.Floor(time).ToString("F0")}</size>" +
-                                          
-                                          $"<size=50>,{((int)((time - Mathf.Floor(time)) * 10)).ToString("D1")}</size>" +
-                                          "";
+                timeBeforeStartText.text = $"<size=200>{Mathf.Floor(time).ToString("F0")}</size>" +
+                                          $"<size=50>,{((int)((time - Mathf.Floor(time)) * 10)).ToString("D1")}</size>";
                 // The guard avoids dividing by zero. The dial fills from 0 to 1 as the countdown
                 // runs.
                 if (arg_autostartTimer != 0)
-                    timerClockwise.fillAmount = (float)_elapsedTime / (float)(arg_autostartTimer);
+                    timerClockwise.fillAmount = _elapsedTime / arg_autostartTimer;
                 _elapsedTime += Time.deltaTime;
             }
 

@@ -53,7 +53,7 @@ public class Settings : MonoBehaviour {
                         string key = splited[0];
                         string val = splited[1];
 
-                        if(settings.ContainsKey(splited[0]))
+                        if(settings.ContainsKey(key))
                         {
                             Debug.Log( debugPrefixe + "Warning : Already set setting " + key + "!" );
                             settings[key]= val;

@@ -86,8 +86,7 @@ namespace LorreNix.PlatformPackage.MotionVR
             while (time < duration)
             {
                 time += Time.deltaTime;
-                float delta = time / duration;
-                SliderGlobal.value = Mathf.Lerp(origin, value, delta);
+                SliderGlobal.value = Mathf.Lerp(origin, value, time / duration);
                 yield return new WaitForEndOfFrame();
             }
 

@@ -27,8 +27,7 @@ namespace LorreNix.PlatformPackage.MotionVR
 			{
 				return new LogicalModifiers(0, 0, 0);
 			}
-			bool res = PitchAndRollFromTransform(targetTransform, out pitch, out roll);
-			if (!res)
+			if (!PitchAndRollFromTransform(targetTransform, out pitch, out roll))
 			{
 				return new LogicalModifiers(0, 0, 0);
 			}
@@ -67,13 +66,11 @@ namespace LorreNix.PlatformPackage.MotionVR
 				return LogicalModifiers.Zero;
 			}
 
-			LogicalModifiers res = new LogicalModifiers(
+			return new LogicalModifiers(
 				logicalModifiers.pitch * (logicalModifiers.pitch > 0 ? factors.Factor_Front : factors.Factor_Rear),
 				logicalModifiers.roll * (logicalModifiers.roll > 0 ? factors.Factor_Right : factors.Factor_Left),
 				logicalModifiers.heave * (logicalModifiers.heave > 0 ? factors.Factor_Up : factors.Factor_Down)
 				);
-
-			return res;
 		}
 
 		public static LogicalValues LogicalModifiersToLogicalValues(LogicalModifiers logicalModifiers)
@@ -157,7 +154,7 @@ namespace LorreNix.PlatformPackage.MotionVR
 
 			if(flexibleModeEnabled)
 			{
-				LogicalModifiers flexible = flexibleModeEnabled ? ApplyFactorsToLogicalModifiers(instance.FlexibleMode.GetLogicalValuesFromStaticVRSystem(), GetCurrentFactors()) : null;
+				LogicalModifiers flexible = ApplyFactorsToLogicalModifiers(instance.FlexibleMode.GetLogicalValuesFromStaticVRSystem(), GetCurrentFactors());
 
 				if (special_allowFlexibleModeMixAnteroPosterior && special_allowFlexibleModeMixMedioLateral)
 				{

@@ -296,37 +296,33 @@ namespace LorreNix.PlatformPackage.Recorder
             };
             if (average == null) // stopped before the first line was written
                 return formulasLines;
-            string[] ls;
             if (_recordStaticVRRawData)
             {
-                ls = formulasLines;
-                ls[0] += "" + average.StaticVRRawX + ";" +
+                formulasLines[0] += "" + average.StaticVRRawX + ";" +
                     "" + average.StaticVRRawY + ";";
-                ls[1] += (max - min).StaticVRRawX + ";" +
+                formulasLines[1] += (max - min).StaticVRRawX + ";" +
                     (max - min).StaticVRRawY + ";";
-                ls[2] += "" + length.StaticVRRawX + ";" +
+                formulasLines[2] += "" + length.StaticVRRawX + ";" +
                     "" + length.StaticVRRawY + ";";
             }
             if (_recordStaticVRSmoothData)
             {
-                ls = formulasLines;
-                ls[0] += "" + average.StaticVRSmoothedX + ";" +
+                formulasLines[0] += "" + average.StaticVRSmoothedX + ";" +
                    "" + average.StaticVRSmoothedY + ";";
-                ls[1] += (max - min).StaticVRSmoothedX + ";" +
+                formulasLines[1] += (max - min).StaticVRSmoothedX + ";" +
                     (max - min).StaticVRSmoothedY + ";";
-                ls[2] += "" + length.StaticVRSmoothedX + ";" +
+                formulasLines[2] += "" + length.StaticVRSmoothedX + ";" +
                     "" + length.StaticVRSmoothedY + ";";
             }
             if (_recordMotionVRData)
             {
-                ls = formulasLines;
-                ls[0] += "" + average.MotionVRPitch + ";" +
+                formulasLines[0] += "" + average.MotionVRPitch + ";" +
                     "" + average.MotionVRRoll + ";" +
                     "" + average.MotionVRHeave + ";";
-                ls[1] += (max - min).MotionVRPitch + ";" +
+                formulasLines[1] += (max - min).MotionVRPitch + ";" +
                     (max - min).MotionVRRoll + ";" +
                     (max - min).MotionVRHeave + ";";
-                ls[2] += "" + length.MotionVRPitch + ";" +
+                formulasLines[2] += "" + length.MotionVRPitch + ";" +
                     "" + length.MotionVRRoll + ";" +
                     "" + length.MotionVRHeave + ";";
             }

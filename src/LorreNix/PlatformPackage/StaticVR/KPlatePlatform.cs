@@ -273,7 +273,7 @@ namespace LorreNix.PlatformPackage.StaticVR
         {
             try
             {
-                string o = _platformPort.ReadExisting();
+                _platformPort.ReadExisting();
             }
             catch (Exception ex)
             {

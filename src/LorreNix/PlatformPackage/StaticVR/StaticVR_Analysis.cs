@@ -129,9 +129,9 @@ namespace LorreNix.PlatformPackage.StaticVR
             for (int j = 1; j < count; j++)
             {
                 sum = sum + Mult(list[list.Count - 1 - j], count - j);
-                i += (dynamic)(count - j);
+                i += count - j;
             }
-            return (T)((dynamic)(sum / i));
+            return (T)(sum / i);
         }
 
         T Mult<T>(T a, int v)

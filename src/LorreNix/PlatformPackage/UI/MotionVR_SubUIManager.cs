@@ -126,8 +126,7 @@ namespace LorreNix.PlatformPackage.UI
             while (time < duration)
             {
                 time += Time.deltaTime;
-                float delta = time / duration;
-                SliderGlobal.value = Mathf.Lerp(origin, value, delta);
+                SliderGlobal.value = Mathf.Lerp(origin, value, time / duration);
                 yield return new WaitForEndOfFrame();
             }
 

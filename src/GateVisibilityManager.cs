@@ -28,21 +28,21 @@ public class GateVisibilityManager : MonoBehaviour
     void Update()
     {
 
-        var horizontalTmp = Mathf.Abs(this.transform.position.x - Camera.main.transform.position.x);
-        var verticalTmp = Mathf.Abs(this.transform.position.z - Camera.main.transform.position.z);
+        var xDistance = Mathf.Abs(this.transform.position.x - Camera.main.transform.position.x);
+        var zDistance = Mathf.Abs(this.transform.position.z - Camera.main.transform.position.z);
 
         // Note the names: distanceHorizontalHide limits the z distance, and distanceHide limits
         // the x distance.
-        if (verticalTmp <= distanceHorizontalHide)
+        if (zDistance <= distanceHorizontalHide)
         {
             // Gate à proximité directe :
 
             // Distance < moitié
-            if (horizontalTmp <= distanceHide * 2)
+            if (xDistance <= distanceHide * 2)
             {
                 // With distanceHide 3, an x distance up to 3 hides the gate, and 3 to 6 fades it
                 // by (x-3)/3, so 4.5 gives alpha 0.5.
-                if (horizontalTmp <= distanceHide)
+                if (xDistance <= distanceHide)
                 {
                     SetRenderersVisibility(false);
                     lastTimeHidden = Time.time;
@@ -50,7 +50,7 @@ public class GateVisibilityManager : MonoBehaviour
                 }
                 else
                 {
-                    var newMinAlpha = (horizontalTmp - distanceHide) / distanceHide;
+                    var newMinAlpha = (xDistance - distanceHide) / distanceHide;
                     // Alpha only goes down here, so the gate never brightens while the camera is
                     // close.
                     if (newMinAlpha < minAlpha)
@@ -78,11 +78,11 @@ public class GateVisibilityManager : MonoBehaviour
         else
         {
             // Gate plus loin :
-            if (verticalTmp <= (distanceHorizontalHide) * 3 && horizontalTmp <= distanceHide * 2)
+            if (zDistance <= (distanceHorizontalHide) * 3 && xDistance <= distanceHide * 2)
             {
                 // Between 1x and 3x distanceHorizontalHide on z, alpha runs from 0 to 1. With a
                 // value of 1, a z distance of 2 gives 0.5.
-                var newMinAlpha = (verticalTmp - distanceHorizontalHide) / ((distanceHorizontalHide) * 2);
+                var newMinAlpha = (zDistance - distanceHorizontalHide) / ((distanceHorizontalHide) * 2);
                 // Distance x3
                 if (newMinAlpha < minAlpha)
                 {

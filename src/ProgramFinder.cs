@@ -9,12 +9,12 @@ public class ProgramFinder : MonoBehaviour
         if (!Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu))) return string.Empty;
         DirectoryInfo dInfo = new DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu));
         FileInfo[] files = dInfo.GetFiles("*" + name + "*", SearchOption.AllDirectories);
-        foreach (FileInfo uniFile in files)
+        foreach (FileInfo shortcutFile in files)
         {
-            if (File.Exists(uniFile.FullName))
+            if (File.Exists(shortcutFile.FullName))
             {
                 IWshRuntimeLibrary.WshShell wshShell = new IWshRuntimeLibrary.WshShellClass();
-                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wshShell.CreateShortcut(uniFile.FullName);
+                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wshShell.CreateShortcut(shortcutFile.FullName);
                 if (File.Exists(shortcut.TargetPath))
                 {
                     return shortcut.TargetPath;
@@ -26,14 +26,14 @@ public class ProgramFinder : MonoBehaviour
 
     public static string GetSolviraDataFolder()
     {
-        string[] prefabs =
+        string[] programNames =
         {
             "GestionPatient"
         };
 
-        foreach (string p in prefabs)
+        foreach (string programName in programNames)
         {
-            string path = FindByDisplayName(p);
+            string path = FindByDisplayName(programName);
 
             if (path != string.Empty)
             {

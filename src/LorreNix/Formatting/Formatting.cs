@@ -125,9 +125,9 @@ namespace LorreNix.Formatting
                 // Reads baseRatio from the instance, not from this component. Example: at
                 // 2560x1080 the scales are 1.333 and 1.0, and the smaller one (1.0) is used, so
                 // text fits the tighter axis.
-                float fixe = Screen.width / instance.baseRatio.x;
-                float medium = Screen.height / instance.baseRatio.y;
-                float ratio = Mathf.Min(fixe, medium);
+                float widthRatio = Screen.width / instance.baseRatio.x;
+                float heightRatio = Screen.height / instance.baseRatio.y;
+                float ratio = Mathf.Min(widthRatio, heightRatio);
 
                 return ratio;
             }
@@ -213,9 +213,9 @@ namespace LorreNix.Formatting
 
             if (_text != null)
             {
-                float fixe = Screen.width / baseRatio.x;
-                float medium = Screen.height / baseRatio.y;
-                float _ratio = Mathf.Min(fixe, medium);
+                float widthRatio = Screen.width / baseRatio.x;
+                float heightRatio = Screen.height / baseRatio.y;
+                float _ratio = Mathf.Min(widthRatio, heightRatio);
                 // Example: base 24 at 1280x720 gives 24 x 0.667 = 16.
                 int _maxSize = Mathf.Max(1, Mathf.FloorToInt(baseFontSize * _ratio));
 

@@ -105,17 +105,17 @@ namespace LorreNix.PlatformPackage.MotionVR
 		private void OnDrawGizmos()
 		{
 			Gizmos.color = Color.cyan;
-			float G = 0.5f;
-			GizmosDrawVerticalArrowPart(3f, 2f, 1f, 2f, 2f, G);
-			GizmosDrawVerticalArrowPart(3f, -2f, -1f, 2f, 2f, G);
+			float coefficient = 0.5f;
+			GizmosDrawVerticalArrowPart(3f, 2f, 1f, 2f, 2f, coefficient);
+			GizmosDrawVerticalArrowPart(3f, -2f, -1f, 2f, 2f, coefficient);
 
-			GizmosDrawHorizontalArrowPart(3f, 2f, 1f, 2f, 2f, G);
-			GizmosDrawHorizontalArrowPart(3f, -2f, -1f, 2f, 2f, G);
+			GizmosDrawHorizontalArrowPart(3f, 2f, 1f, 2f, 2f, coefficient);
+			GizmosDrawHorizontalArrowPart(3f, -2f, -1f, 2f, 2f, coefficient);
 
-			float A = 0.05f;
+			float inset = 0.05f;
 
-			GizmosDrawHorizontalArrowPart(3f - A, 2f - (2f * A), 1f - A, 2f - (2f * A), 2f - A, G);
-			GizmosDrawHorizontalArrowPart(3f - A, -2f + (2f * A), -1f + A, 2f - (2f * A), 2f - A, G);
+			GizmosDrawHorizontalArrowPart(3f - inset, 2f - (2f * inset), 1f - inset, 2f - (2f * inset), 2f - inset, coefficient);
+			GizmosDrawHorizontalArrowPart(3f - inset, -2f + (2f * inset), -1f + inset, 2f - (2f * inset), 2f - inset, coefficient);
 		}
 
 		private void GizmosDrawVerticalArrowPart(float lengthFront, float heightArrow, float heightBody, float lengthArrow, float lengthBack, float coefficient = 1f)

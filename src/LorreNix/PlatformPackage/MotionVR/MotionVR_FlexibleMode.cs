@@ -19,8 +19,8 @@ namespace LorreNix.PlatformPackage.MotionVR
 
         // Methods
         public LogicalModifiers GetLogicalValuesFromStaticVRSystem() {
-            Vector2 tmp = StaticVR_Manager.Input.GetAxis(true);
-            return new LogicalModifiers(tmp.y, tmp.x, 0);
+            Vector2 axis = StaticVR_Manager.Input.GetAxis(true);
+            return new LogicalModifiers(axis.y, axis.x, 0);
         }
     }
 }

@@ -90,14 +90,14 @@ namespace LorreNix.PlatformPackage.MotionVR
 			Vector3 cross = Vector3.Cross(projectedFrom, projectedTo);
 			if(cross == Vector3.zero)
 				return 0;
-			float angB = Vector3.Angle(projectedFrom, projectedTo);
+			float angle = Vector3.Angle(projectedFrom, projectedTo);
 			if (Vector3.Angle(cross, axis) > 90)
 			{
-				return -angB;
+				return -angle;
 			}
 			else
 			{
-				return angB;
+				return angle;
 			}
 		}
 

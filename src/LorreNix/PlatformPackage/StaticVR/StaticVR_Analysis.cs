@@ -63,7 +63,7 @@ namespace LorreNix.PlatformPackage.StaticVR
 
             _positionsList.Add(position);
 
-            _positionsListSmoothed.Add(GeometricAverage(_positionsList, 50));
+            _positionsListSmoothed.Add(WeightedAverage(_positionsList, 50));
 
             if (_positionsListSmoothed.Count > 1)
             {
@@ -115,7 +115,7 @@ namespace LorreNix.PlatformPackage.StaticVR
             return (T)(sum / list.Count);
         }
 
-        T GeometricAverage<T>(List<T> list, int maxCount)
+        T WeightedAverage<T>(List<T> list, int maxCount)
         {
             int count = Mathf.Min(maxCount, list.Count);
             if (list == null || count == 0)
@@ -123,15 +123,15 @@ namespace LorreNix.PlatformPackage.StaticVR
             if (count == 1)
                 return list[0];
 
-            float i = count;
+            float weightSum = count;
             dynamic sum = Mult(list[list.Count - 1], count);
 
             for (int j = 1; j < count; j++)
             {
                 sum = sum + Mult(list[list.Count - 1 - j], count - j);
-                i += count - j;
+                weightSum += count - j;
             }
-            return (T)(sum / i);
+            return (T)(sum / weightSum);
         }
 
         T Mult<T>(T a, int v)

@@ -75,8 +75,8 @@ namespace LorreNix.PlatformPackage.StaticVR
             PlaceCursor(Cursor_Global, StaticVR_Manager.Input.GetGlobalCenterOfPressure(false));
 
             #region Elements set up
-            Vector2 tmp = (StaticVR_Manager.GetPlatformsSize() + StaticVR_Manager.GetPlatformsGap());
-            aspectRatioFitter.aspectRatio = tmp.x / tmp.y;
+            Vector2 size = (StaticVR_Manager.GetPlatformsSize() + StaticVR_Manager.GetPlatformsGap());
+            aspectRatioFitter.aspectRatio = size.x / size.y;
             #endregion
         }
 

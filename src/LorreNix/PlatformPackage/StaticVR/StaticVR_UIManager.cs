@@ -400,8 +400,8 @@ namespace LorreNix.PlatformPackage.StaticVR
         // Cursors placement
         private void PlaceCursor(RectTransform cursor, Vector2 position)
         {
-            Vector2 tmp = new Vector2(Mathf.Clamp01(position.x), Mathf.Clamp01(position.y));
-            cursor.anchorMax = cursor.anchorMin = tmp;
+            Vector2 anchor = new Vector2(Mathf.Clamp01(position.x), Mathf.Clamp01(position.y));
+            cursor.anchorMax = cursor.anchorMin = anchor;
         }
 
         // Returns StaticVR state in text

@@ -237,12 +237,12 @@ namespace LorreNix.PlatformPackage.MotionVR
         {
             if (instance == null)
             {
-                return new LogicalModifiers(0, 0, 0);
+                return LogicalModifiers.Zero;
             }
 
             if (instance._currentLogicalModifiers == null)
             {
-                return new LogicalModifiers(0, 0, 0);
+                return LogicalModifiers.Zero;
             }
 
             return instance._currentLogicalModifiers;
@@ -267,7 +267,7 @@ namespace LorreNix.PlatformPackage.MotionVR
             // Check if the component is active
             if (instance == null)
             {
-                return new LogicalModifiers(0, 0, 0);
+                return LogicalModifiers.Zero;
             }
 
             // Return the factorized Logical Modifiers
@@ -370,7 +370,7 @@ namespace LorreNix.PlatformPackage.MotionVR
             LogicalModifiers origin = isOverrided ? _overridedLogicalModifiers : _currentLogicalModifiers;
             if (origin == null)
             {
-                origin = new LogicalModifiers(0, 0, 0);
+                origin = LogicalModifiers.Zero;
             }
 
             LogicalModifiers destination = new LogicalModifiers(0, 0, -1);
@@ -395,10 +395,10 @@ namespace LorreNix.PlatformPackage.MotionVR
             LogicalModifiers origin = isOverrided ? _overridedLogicalModifiers : _currentLogicalModifiers;
             if (origin == null)
             {
-                origin = new LogicalModifiers(0, 0, 0);
+                origin = LogicalModifiers.Zero;
             }
 
-            LogicalModifiers destination = new LogicalModifiers(0, 0, 0);
+            LogicalModifiers destination = LogicalModifiers.Center;
 
             // then lerp to CenteredPosition
             isOverrided = true;
@@ -421,7 +421,7 @@ namespace LorreNix.PlatformPackage.MotionVR
             LogicalModifiers origin = isOverrided ? _overridedLogicalModifiers : _currentLogicalModifiers;
             if (origin == null)
             {
-                origin = new LogicalModifiers(0, 0, 0);
+                origin = LogicalModifiers.Zero;
             }
 
             this.isOverrided = true;
@@ -431,7 +431,7 @@ namespace LorreNix.PlatformPackage.MotionVR
             LogicalModifiers destination = _wantedLogicalModifiers;
             if (destination == null)
             {
-                destination = new LogicalModifiers(0, 0, 0);
+                destination = LogicalModifiers.Zero;
             }
 
             float time = 0;

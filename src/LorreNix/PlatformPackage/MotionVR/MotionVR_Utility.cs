@@ -18,18 +18,18 @@ namespace LorreNix.PlatformPackage.MotionVR
 		{
 			if (!IsCurrentSystemValid())
 			{
-				return new LogicalModifiers(0, 0, 0);
+				return LogicalModifiers.Zero;
 			}
 			float pitch;
 			float roll;
 			MotionVR_Settings settings = GetCurrentSettings();
 			if(settings == null)
 			{
-				return new LogicalModifiers(0, 0, 0);
+				return LogicalModifiers.Zero;
 			}
 			if (!PitchAndRollFromTransform(targetTransform, out pitch, out roll))
 			{
-				return new LogicalModifiers(0, 0, 0);
+				return LogicalModifiers.Zero;
 			}
 
 			pitch *= 0.9f;

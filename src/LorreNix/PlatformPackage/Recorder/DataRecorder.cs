@@ -166,7 +166,7 @@ namespace LorreNix.PlatformPackage.Recorder
         {
             if (_streamWriter != null)
             {
-                StoredData newData = new StoredData(Vector2.zero, Vector2.zero, new LogicalModifiers(0, 0, 0));
+                StoredData newData = new StoredData(Vector2.zero, Vector2.zero, LogicalModifiers.Zero);
                 if (_recordStaticVRRawData)
                 {
                     Vector2 staticVRRaw = StaticVR_Manager.Input.GetAxis(false);
@@ -228,7 +228,7 @@ namespace LorreNix.PlatformPackage.Recorder
                 timeElapsedSinceStartRecording.Seconds + ":" +
                 timeElapsedSinceStartRecording.Milliseconds.ToString("000") + ";";
 
-            StoredData newData = new StoredData(Vector2.zero, Vector2.zero, new LogicalModifiers(0, 0, 0));
+            StoredData newData = new StoredData(Vector2.zero, Vector2.zero, LogicalModifiers.Zero);
             if (_recordStaticVRRawData)
             {
                 line += StaticVR_Manager.Input.GetAxis(false).x + ";";
@@ -279,7 +279,7 @@ namespace LorreNix.PlatformPackage.Recorder
                 max = StoredData.Max(max, newData);
 
             if (length == null)
-                length = new StoredData(Vector2.zero, Vector2.zero, new LogicalModifiers(0, 0, 0));
+                length = new StoredData(Vector2.zero, Vector2.zero, LogicalModifiers.Zero);
             else
                 length = length + StoredData.Abs(newData - last);
 
@@ -394,7 +394,7 @@ namespace LorreNix.PlatformPackage.Recorder
                 _streamWriter.WriteLine("======================================================================================");
                 foreach (string s in GetFormulasLines(_dataCount - 1)) // Count - 1 because the last iteration is never done (stop the recording)
                     _streamWriter.WriteLine(s);
-                StoredData nullData = new StoredData(Vector2.zero, Vector2.zero, new LogicalModifiers(0, 0, 0));
+                StoredData nullData = new StoredData(Vector2.zero, Vector2.zero, LogicalModifiers.Zero);
                 string frequency = "Frequency;";
                 if (_recordStaticVRRawData)
                     frequency += "" + nullData.StaticVRRawX + ";" + nullData.StaticVRRawY + ";";
